@@ -30,7 +30,7 @@ namespace Example
 
             Press(GameKey.BlindFighting);
             Console.WriteLine("Menu:");
-            foreach (Drawing text in Host.DrawFrame().Texts)
+            foreach (Drawn text in Host.DrawFrame().Texts)
             {
                 Console.WriteLine("  " + text.Text);
             }

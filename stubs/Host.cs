@@ -120,7 +120,7 @@ namespace GTA
     }
 
     /// <summary>One line, rectangle or text drawn in a frame.</summary>
-    public class Drawing
+    public class Drawn
     {
         public PointF From, To;
         public RectangleF Area;
@@ -133,22 +133,22 @@ namespace GTA
     public class Graphics
     {
         public FontScaling Scaling { get; set; }
-        public List<Drawing> Lines { get; } = new List<Drawing>();
-        public List<Drawing> Rectangles { get; } = new List<Drawing>();
-        public List<Drawing> Texts { get; } = new List<Drawing>();
+        public List<Drawn> Lines { get; } = new List<Drawn>();
+        public List<Drawn> Rectangles { get; } = new List<Drawn>();
+        public List<Drawn> Texts { get; } = new List<Drawn>();
 
         public void DrawLine(float x1, float y1, float x2, float y2, float width, Color color)
         {
-            Lines.Add(new Drawing { From = new PointF(x1, y1), To = new PointF(x2, y2), Width = width, Color = color });
+            Lines.Add(new Drawn { From = new PointF(x1, y1), To = new PointF(x2, y2), Width = width, Color = color });
         }
 
-        public void DrawRectangle(RectangleF area, Color color) => Rectangles.Add(new Drawing { Area = area, Color = color });
+        public void DrawRectangle(RectangleF area, Color color) => Rectangles.Add(new Drawn { Area = area, Color = color });
 
         public void DrawRectangle(Rectangle area, Color color) => DrawRectangle((RectangleF)area, color);
 
         public void DrawText(string text, RectangleF area, TextAlignment alignment, Color color, Font font)
         {
-            Texts.Add(new Drawing { Text = text, Area = area, Color = color });
+            Texts.Add(new Drawn { Text = text, Area = area, Color = color });
         }
     }
 

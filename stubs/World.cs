@@ -102,7 +102,7 @@ namespace GTA
         public static Size Resolution { get; set; }
         public static float TimeScale { get; set; }
         /// <summary>The game clock in milliseconds.</summary>
-        public static long Time { get; internal set; }
+        internal static long Time { get; set; }
 
         /// <summary>Not null and still in the world.</summary>
         public static bool Exists(Entity entity) => entity != null && World.entities.Contains(entity);
