@@ -72,7 +72,7 @@ namespace GTA
     /// </summary>
     public struct Model
     {
-        private static readonly string[] trains = { "subway_lo", "subway_hi" };
+        private static readonly uint[] trains = { HashOf("subway_lo"), HashOf("subway_hi") };
         private readonly string name;
 
         public Model(string name)
@@ -93,7 +93,7 @@ namespace GTA
 
         public uint Hash { get; }
 
-        public bool isTrain => trains.Select(HashOf).Contains(Hash);
+        public bool isTrain => trains.Contains(Hash);
 
         public static Model FromString(string name) => new Model(name);
 
@@ -189,7 +189,7 @@ namespace GTA
         public int Health { get; set; }
         public int Money { get; set; }
         public bool isAlive => Health > 0;
-        public bool isAliveAndWell => Health > 0;
+        public bool isAliveAndWell => isAlive;
         public bool isDead => !isAlive;
 
         // State that a run sets.
