@@ -360,7 +360,7 @@ namespace Watch_Dogs
                                     interval_buttons = -10;
                                     return;
                                 }
-                                if (select_car != 999)
+                                if (select_car != 999 & select_car != 99)
                                 {
                                     if (pojazdy[select_car].Model.isTrain)
                                     {
@@ -373,7 +373,7 @@ namespace Watch_Dogs
                                         pojazdy[select_car].EveryoneLeaveVehicle();
                                     }
                                 }
-                                if (select_ped != 999)
+                                if (select_ped != 999 & select_ped != 99)
                                 {
                                     // Scanning the hacker while he is not yet spotted reveals him.
                                     // He gets a blip, drops the player prop, and then either flees
@@ -444,7 +444,7 @@ namespace Watch_Dogs
                                     }
                                 }
 
-                                if (select_object != 999)
+                                if (select_object != 999 & select_object != 99)
                                 {
                                     if (obiekty_okolo[select_object].Model == new Model("BM_NYtraflite6c"))
                                     {
@@ -563,7 +563,7 @@ namespace Watch_Dogs
                                 }
                                 break;
                             case (2):
-                                if (select_ped != 999)
+                                if (select_ped != 999 & select_ped != 99)
                                 {
                                     // Same ragdoll and NM message sequence as the phone box shock,
                                     // here applied to the selected ped only.
@@ -592,7 +592,7 @@ namespace Watch_Dogs
                                     GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { piesi[select_ped] });
                                     piesi[select_ped].Task.FleeFromChar(Player.Character, false, 60000);
                                 }
-                                if (select_car != 999)
+                                if (select_car != 999 & select_car != 99)
                                 {
                                     if (pojazdy[select_car].Model.isTrain)
                                     {
@@ -620,7 +620,7 @@ namespace Watch_Dogs
                                 }
                                 break;
                             case (3):
-                                if (select_car != 999)
+                                if (select_car != 999 & select_car != 99)
                                 {
                                     // engine_running is captured when slow motion starts on this
                                     // car, so the toggle and its label follow that snapshot, not
@@ -638,7 +638,7 @@ namespace Watch_Dogs
                                 }
                                 break;
                             case (4):
-                                if (select_car != 999)
+                                if (select_car != 999 & select_car != 99)
                                 {
                                     Function.Call("SET_VEH_ALARM", new Parameter[] { pojazdy[select_car], true });
                                     Function.Call("TRIGGER_VEH_ALARM", new Parameter[] { pojazdy[select_car] });
@@ -655,7 +655,7 @@ namespace Watch_Dogs
                                 }
                                 break;
                             case (5):
-                                if (select_car != 999)
+                                if (select_car != 999 & select_car != 99)
                                 {
                                     // doorstatus is filled in by Draw_lines on the previous frame.
                                     // These four values are treated as locked, so the action
@@ -671,7 +671,7 @@ namespace Watch_Dogs
                                 }
                                 break;
                             case (6):
-                                if (select_car != 999)
+                                if (select_car != 999 & select_car != 99)
                                 {
                                     if (pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver) != null)
                                     {
@@ -680,7 +680,7 @@ namespace Watch_Dogs
                                 }
                                 break;
                             case (7):
-                                if (select_car != 999)
+                                if (select_car != 999 & select_car != 99)
                                 {
                                     if (pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver) != null)
                                     {
@@ -689,7 +689,7 @@ namespace Watch_Dogs
                                 }
                                 break;
                             case (8):
-                                if (select_car != 999)
+                                if (select_car != 999 & select_car != 99)
                                 {
                                     pojazdy[select_car].SoundHorn(2000);
                                 }

@@ -57,6 +57,19 @@ namespace Watch_Dogs.Tests
         }
 
         [Fact]
+        public void Action_with_the_pick_lost_in_slow_motion_runs_no_hack()
+        {
+            Vehicle car = Car(0f, 10f);
+            Slow(car);
+            Aim(new Vector3(10f, 0f, 0f));
+            Steps(3);
+            Host.Log.Clear();
+            Press(GameKey.Action);
+            Assert.Equal(1000f, car.EngineHealth);
+            Assert.DoesNotContain(Host.Log, call => call.StartsWith(car.ToString()));
+        }
+
+        [Fact]
         public void Hacker_fights_when_hurt_and_flees_once_the_player_is_far()
         {
             Ped hacker = SpawnHacker();
