@@ -147,6 +147,9 @@ namespace Watch_Dogs
                         sledzacy_blip.Delete();
                     }
                     downloading_enemy = 0;
+                    camping = 0;
+                    run_away_sledzacy = false;
+                    sledzacy_attack_pl = false;
                     wrog_istnieje = false;
                     sledzacy.NoLongerNeeded();
                     sledzacy = null;

@@ -96,6 +96,19 @@ namespace Watch_Dogs.Tests
         }
 
         [Fact]
+        public void A_new_hacker_fights_when_hurt_after_the_last_one_fled_and_died()
+        {
+            Ped first = SpawnHacker();
+            Steps(401);
+            first.Health = 0;
+            Step();
+            Ped second = SpawnHacker();
+            second.Health = 150;
+            Step();
+            Assert.Contains($"{second}.Task.FightAgainst({Player})", Host.Log);
+        }
+
+        [Fact]
         public void Hacker_follows_the_player_from_afar_and_once_seen_takes_a_free_car()
         {
             Ped hacker = SpawnHacker();
