@@ -1147,8 +1147,8 @@ namespace Watch_Dogs
                 }
             }
             // Phone mode is forced off when the player ragdolls, dies, enters water or catches
-            // fire. This also restores time scale and animation speed.
-            if (Player.Character.isRagdoll || Player.Character.isAlive == false || Player.Character.isInWater || Player.Character.isOnFire)
+            // fire while it is on. This also restores time scale and animation speed.
+            if (turn_script == true && (Player.Character.isRagdoll || Player.Character.isAlive == false || Player.Character.isInWater || Player.Character.isOnFire))
             {
                 GTA.Native.Function.Call("DESTROY_MOBILE_PHONE", new GTA.Native.Parameter[0]);
                 GTA.Native.Function.Call("SCRIPT_IS_USING_MOBILE_PHONE", new GTA.Native.Parameter[] { false });

@@ -277,6 +277,8 @@ namespace Watch_Dogs.Tests
             Assert.Contains("DESTROY_MOBILE_PHONE()", Host.Log);
             Assert.Equal(1f, Game.TimeScale);
             Assert.Empty(frame.Lines);
+            Step();
+            Assert.Single(Host.Log, call => call == "DESTROY_MOBILE_PHONE()");
         }
 
         [Fact]
