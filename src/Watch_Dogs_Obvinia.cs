@@ -61,13 +61,13 @@ namespace Watch_Dogs
             downloading_enemy++;
         }
         /// <summary>
-        /// Spawns the rival hacker when none exists and any of the listed player conditions holds.
+        /// Spawns the rival hacker when none exists and all of the listed player conditions hold.
         /// </summary>
         public void CHECK_PLAYER(object sender, EventArgs e)
         {
             if (!wrog_istnieje)
             {
-                if (Player.isOnMission==false || Player.CanControlCharacter == true || Player.WantedLevel == 0 || Player.Character.isInWater ==false || Player.Character.isDead ==false || Player.Character.isInMeleeCombat ==false || Player.Character.isInCombat == false)
+                if (Player.isOnMission==false && Player.CanControlCharacter == true && Player.WantedLevel == 0 && Player.Character.isInWater ==false && Player.Character.isDead ==false && Player.Character.isInMeleeCombat ==false && Player.Character.isInCombat == false)
                 {
                     wrog_istnieje = true;
                     Vector3 pos1;
