@@ -118,7 +118,7 @@ namespace Watch_Dogs
                     while (!Function.Call<bool>("HAS_MODEL_LOADED", new Parameter[] { new Model("amb_mp3player") })) GTA.Game.WaitInCurrentScript(10);
                     mp3_player = GTA.World.CreateObject(GTA.Model.FromString("amb_mp3player"), sledzacy.GetOffsetPosition(new Vector3(0f, 1f, 0f)));
                     // The player prop attached to the hand is a disguise. It is removed when the
-                    // hacker is revealed, flees or fights.
+                    // hacker is revealed, flees, fights or dies.
                     mp3_player.AttachToPed(sledzacy, Bone.PH_L_Hand, Vector3.Zero, new Vector3(0f, 0f, 0.1f));
 
                     downloading_enemy = 0;
@@ -145,6 +145,11 @@ namespace Watch_Dogs
                     if (sledzacy_blip != null)
                     {
                         sledzacy_blip.Delete();
+                    }
+                    if (Game.Exists(mp3_player))
+                    {
+                        mp3_player.Detach();
+                        mp3_player.Delete();
                     }
                     downloading_enemy = 0;
                     camping = 0;
