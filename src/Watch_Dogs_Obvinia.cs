@@ -431,9 +431,9 @@ namespace Watch_Dogs
                                         if (hash_last_bank != piesi[select_ped].GetHashCode())
                                         {
                                             System.Random random = new System.Random();
-                                            // Next(0, 9) returns 0 to 8, so the payout is taken
-                                            // from the first nine entries of pieniadze.
-                                            int los = random.Next(0, 9);
+                                            // Next(0, 10) returns 0 to 9, so the payout is taken
+                                            // from any of the ten entries of pieniadze.
+                                            int los = random.Next(0, 10);
                                             // The ped's cash is set to 10 before the player is
                                             // paid.
                                             piesi[select_ped].Money = 10;

@@ -175,7 +175,7 @@ namespace Watch_Dogs.Tests
             Assert.Equal(new[] { "Stole $" }, Texts(Slow(ped)));
             Press(GameKey.Action);
             int paid = Game.Player.Money;
-            Assert.Contains(paid, new[] { 100, 1000, 2000, 2500, 4000, 5000, 6000, 7400, 8000 });
+            Assert.Contains(paid, new[] { 100, 1000, 2000, 2500, 4000, 5000, 6000, 7400, 8000, 10000 });
             Assert.Equal(10, ped.Money);
 
             Press(GameKey.Action);
