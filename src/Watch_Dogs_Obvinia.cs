@@ -84,7 +84,7 @@ namespace Watch_Dogs
                     System.Random random = new System.Random();
                     // Next(1, 4) yields 1 to 3, which picks one of three weapons.
                     int los = random.Next(1, 4);
-                    switch ((int)los)
+                    switch (los)
                     {
                         case (1):
                             GTA.Native.Function.Call("GIVE_WEAPON_TO_CHAR", new GTA.Native.Parameter[] { sledzacy, 7, 100, 0 });
@@ -219,12 +219,12 @@ namespace Watch_Dogs
                                 sledzacy.Task.WanderAround();
                                 // This call with weapon 0 is repeated when the wander task is
                                 // reissued.
-                                GTA.Native.Function.Call("GIVE_DELAYED_WEAPON_TO_CHAR", new GTA.Native.Parameter[] { sledzacy, (int)(0), 0, (int)(1) });
+                                GTA.Native.Function.Call("GIVE_DELAYED_WEAPON_TO_CHAR", new GTA.Native.Parameter[] { sledzacy, 0, 0, 1 });
                             }
                         }
                         else
                         {
-                            if ((bool)GTA.Native.Function.Call<bool>("HAS_CHAR_SPOTTED_CHAR", new GTA.Native.Parameter[] { sledzacy, Player.Character }) == true)
+                            if (GTA.Native.Function.Call<bool>("HAS_CHAR_SPOTTED_CHAR", new GTA.Native.Parameter[] { sledzacy, Player.Character }) == true)
                             {
                                 GTA.Native.Function.Call("GET_SCRIPT_TASK_STATUS", new GTA.Native.Parameter[] { sledzacy, 26, status });
                                 if ((int)status == 7)
@@ -234,7 +234,7 @@ namespace Watch_Dogs
                                         sledzacy.Task.PlayAnimation(animGroup, animname, 0.1f, AnimationFlags.UpperBodyOnly | AnimationFlags.Loop | AnimationFlags.SecondaryTask | AnimationFlags.CancelableWithMovement | AnimationFlags.AllowRotation);
                                     }
                                     sledzacy.Task.WanderAround();
-                                    GTA.Native.Function.Call("GIVE_DELAYED_WEAPON_TO_CHAR", new GTA.Native.Parameter[] { sledzacy, (int)(0), 0, (int)(1) });
+                                    GTA.Native.Function.Call("GIVE_DELAYED_WEAPON_TO_CHAR", new GTA.Native.Parameter[] { sledzacy, 0, 0, 1 });
                                 }
                             }
                             if (sledzacy.isOnScreen == false)
@@ -242,7 +242,7 @@ namespace Watch_Dogs
                                 GTA.Native.Function.Call("GET_SCRIPT_TASK_STATUS", new GTA.Native.Parameter[] { sledzacy, 94, status });
                                 if ((int)status == 7)
                                 {
-                                    if ((bool)GTA.Native.Function.Call<bool>("HAS_CHAR_SPOTTED_CHAR", new GTA.Native.Parameter[] { sledzacy, Player.Character }) == false)
+                                    if (GTA.Native.Function.Call<bool>("HAS_CHAR_SPOTTED_CHAR", new GTA.Native.Parameter[] { sledzacy, Player.Character }) == false)
                                     {
                                         GTA.Native.Function.Call("TASK_SEEK_COVER_FROM_PED", new GTA.Native.Parameter[] { sledzacy, Player.Character, 10000 });
                                     }
@@ -286,7 +286,7 @@ namespace Watch_Dogs
                     camping++;
                     if (sledzacy.Position.DistanceTo(Player.Character.Position) < 30f && Player.Character.isShooting==true)
                     {
-                        if ((bool)GTA.Native.Function.Call<bool>("HAS_CHAR_SPOTTED_CHAR", new GTA.Native.Parameter[] { Player.Character, sledzacy }) == true)
+                        if (GTA.Native.Function.Call<bool>("HAS_CHAR_SPOTTED_CHAR", new GTA.Native.Parameter[] { Player.Character, sledzacy }) == true)
                         {
                             if (run_away_sledzacy == true)
                             {
@@ -314,7 +314,7 @@ namespace Watch_Dogs
                         }
                         if (Player.Character.isShooting)
                         {
-                            if ((bool)GTA.Native.Function.Call<bool>("HAS_CHAR_SPOTTED_CHAR", new GTA.Native.Parameter[] { sledzacy, Player.Character }) == true)
+                            if (GTA.Native.Function.Call<bool>("HAS_CHAR_SPOTTED_CHAR", new GTA.Native.Parameter[] { sledzacy, Player.Character }) == true)
                             {
                                 run_away_sledzacy = false;
                                 sledzacy_attack_pl = false;
@@ -359,7 +359,7 @@ namespace Watch_Dogs
                                 {
                                     Player.WantedLevel = 0;
 
-                                    GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, (float)1 });
+                                    GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, 1f });
                                     Game.TimeScale = 1f;
                                     pauseGameplay = false;
                                     disable_buttons = true;
@@ -529,28 +529,28 @@ namespace Watch_Dogs
                                                     // message that the SET_NM_MESSAGE calls fill and
                                                     // SEND_NM_MESSAGE delivers to the ped, so their
                                                     // order cannot be changed.
-                                                    GTA.Native.Function.Call("SWITCH_PED_TO_RAGDOLL", new GTA.Native.Parameter[] { zolw, (int)5000, (int)10000, (int)1, (int)1, (int)1, (int)1 });
-                                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, (int)59 });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)66, false });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)64, 0.5f });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)63, 0.2f });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)65, 0.4f });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)62, 1.1f });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)61, 1.1f });
+                                                    GTA.Native.Function.Call("SWITCH_PED_TO_RAGDOLL", new GTA.Native.Parameter[] { zolw, 5000, 10000, 1, 1, 1, 1 });
+                                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 59 });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 66, false });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 64, 0.5f });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 63, 0.2f });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 65, 0.4f });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 62, 1.1f });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 61, 1.1f });
                                                     GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { zolw });
-                                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, (int)145 });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)148, false });
+                                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 145 });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 148, false });
                                                     GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { zolw});
-                                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, (int)67 });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)70, 10.1f });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)74, 10.1f });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)69, true });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)73, 0.1f });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)71, true });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)72, true });
-                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)76, false });
+                                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 67 });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 70, 10.1f });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 74, 10.1f });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 69, true });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 73, 0.1f });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 71, true });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 72, true });
+                                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 76, false });
                                                     GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { zolw });
-                                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, (int)8 });
+                                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 8 });
                                                     GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { zolw });
                                                     if (zolw != Player.Character)
                                                     {
@@ -566,7 +566,7 @@ namespace Watch_Dogs
                                         obiekty_okolo[select_object].FreezePosition = false;
                                         obiekty_okolo[select_object].ApplyForce(new Vector3(0f, 0f, -20f));
                                         Function.Call("SET_OBJECT_DYNAMIC", new Parameter[] { obiekty_okolo[select_object], true });
-                                        GTA.Native.Function.Call("SET_OBJECT_HEALTH", new GTA.Native.Parameter[] { obiekty_okolo[select_object], (int)(0) });
+                                        GTA.Native.Function.Call("SET_OBJECT_HEALTH", new GTA.Native.Parameter[] { obiekty_okolo[select_object], 0 });
                                     }
                                 }
                                 break;
@@ -575,28 +575,28 @@ namespace Watch_Dogs
                                 {
                                     // Same ragdoll and NM message sequence as the phone box shock,
                                     // here applied to the selected ped only.
-                                    GTA.Native.Function.Call("SWITCH_PED_TO_RAGDOLL", new GTA.Native.Parameter[] { piesi[select_ped], (int)5000, (int)10000, (int)1, (int)1, (int)1, (int)1 });
-                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, (int)59 });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)66, false });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)64, 0.5f });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)63, 0.2f });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)65, 0.4f });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)62, 1.1f });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)61, 1.1f });
+                                    GTA.Native.Function.Call("SWITCH_PED_TO_RAGDOLL", new GTA.Native.Parameter[] { piesi[select_ped], 5000, 10000, 1, 1, 1, 1 });
+                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 59 });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 66, false });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 64, 0.5f });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 63, 0.2f });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 65, 0.4f });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 62, 1.1f });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 61, 1.1f });
                                     GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { piesi[select_ped] });
-                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, (int)145 });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)148, false });
+                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 145 });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 148, false });
                                     GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { piesi[select_ped] });
-                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, (int)67 });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)70, 10.1f });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)74, 10.1f });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)69, true });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { (int)73, 0.1f });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)71, true });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)72, true });
-                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { (int)76, false });
+                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 67 });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 70, 10.1f });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 74, 10.1f });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 69, true });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 73, 0.1f });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 71, true });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 72, true });
+                                    GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 76, false });
                                     GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { piesi[select_ped] });
-                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, (int)8 });
+                                    GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 8 });
                                     GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { piesi[select_ped] });
                                     piesi[select_ped].Task.FleeFromChar(Player.Character, false, 60000);
                                 }
@@ -622,8 +622,8 @@ namespace Watch_Dogs
                                     {
                                         // Forcing mode 2 and then mode 1 makes the lights flash
                                         // once.
-                                        Function.Call("FORCE_CAR_LIGHTS", new Parameter[] { pojazdy[select_car], (int)2 });
-                                        Function.Call("FORCE_CAR_LIGHTS", new Parameter[] { pojazdy[select_car], (int)1 });
+                                        Function.Call("FORCE_CAR_LIGHTS", new Parameter[] { pojazdy[select_car], 2 });
+                                        Function.Call("FORCE_CAR_LIGHTS", new Parameter[] { pojazdy[select_car], 1 });
                                     }
                                 }
                                 break;
@@ -636,12 +636,12 @@ namespace Watch_Dogs
                                     if (engine_running == true)
                                     {
                                         pojazdy[select_car].EngineRunning = false;
-                                        GTA.Native.Function.Call("SET_CAR_ENGINE_ON", new GTA.Native.Parameter[] { pojazdy[select_car], (int)(0), (int)(1) });
+                                        GTA.Native.Function.Call("SET_CAR_ENGINE_ON", new GTA.Native.Parameter[] { pojazdy[select_car], 0, 1 });
                                     }
                                     else
                                     {
                                         pojazdy[select_car].EngineRunning = true;
-                                        GTA.Native.Function.Call("SET_CAR_ENGINE_ON", new GTA.Native.Parameter[] { pojazdy[select_car], (int)(1), (int)(1) });
+                                        GTA.Native.Function.Call("SET_CAR_ENGINE_ON", new GTA.Native.Parameter[] { pojazdy[select_car], 1, 1 });
                                     }
                                 }
                                 break;
@@ -657,7 +657,7 @@ namespace Watch_Dogs
                                     if (pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver) != null)
                                     {
                                         pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver).WantedByPolice = true;
-                                        Function.Call("TASK_CAR_TEMP_ACTION", new Parameter[] { pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver), pojazdy[select_car], (int)6, (int)(6000) });
+                                        Function.Call("TASK_CAR_TEMP_ACTION", new Parameter[] { pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver), pojazdy[select_car], 6, 6000 });
                                         Function.Call("SET_CHAR_WANTED_BY_POLICE", new Parameter[] { pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver), false });
                                     }
                                 }
@@ -668,13 +668,13 @@ namespace Watch_Dogs
                                     // doorstatus is filled in by Draw_lines on the previous frame.
                                     // These four values are treated as locked, so the action
                                     // unlocks with 1 and otherwise locks with 7.
-                                    if ((int)doorstatus == (int)7 || (int)doorstatus == (int)4 || (int)doorstatus == (int)3 || (int)doorstatus == (int)2)
+                                    if ((int)doorstatus == 7 || (int)doorstatus == 4 || (int)doorstatus == 3 || (int)doorstatus == 2)
                                     {
-                                        Function.Call("LOCK_CAR_DOORS", new Parameter[] { pojazdy[select_car], (int)1 });
+                                        Function.Call("LOCK_CAR_DOORS", new Parameter[] { pojazdy[select_car], 1 });
                                     }
                                     else
                                     {
-                                        Function.Call("LOCK_CAR_DOORS", new Parameter[] { pojazdy[select_car], (int)7 });
+                                        Function.Call("LOCK_CAR_DOORS", new Parameter[] { pojazdy[select_car], 7 });
                                     }
                                 }
                                 break;
@@ -683,7 +683,7 @@ namespace Watch_Dogs
                                 {
                                     if (pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver) != null)
                                     {
-                                        Function.Call("TASK_CAR_TEMP_ACTION", new Parameter[] { pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver), pojazdy[select_car], (int)6,(int)(4000) });
+                                        Function.Call("TASK_CAR_TEMP_ACTION", new Parameter[] { pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver), pojazdy[select_car], 6,4000 });
                                     }
                                 }
                                 break;
@@ -692,7 +692,7 @@ namespace Watch_Dogs
                                 {
                                     if (pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver) != null)
                                     {
-                                        Function.Call("TASK_CAR_TEMP_ACTION", new Parameter[] { pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver), pojazdy[select_car], (int)9, (int)(4000) });
+                                        Function.Call("TASK_CAR_TEMP_ACTION", new Parameter[] { pojazdy[select_car].GetPedOnSeat(VehicleSeat.Driver), pojazdy[select_car], 9, 4000 });
                                     }
                                 }
                                 break;
@@ -825,35 +825,35 @@ namespace Watch_Dogs
                         // means a one-row menu, 0 means two rows.
                         if (draw_curved_how == 1)
                         {
-                            GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { (float)(0.75f), (float)(0.4f), (float)(0.2f), (float)(0.04f), (int)(180) });
+                            GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { 0.75f, 0.4f, 0.2f, 0.04f, 180 });
                         }
                         if (draw_curved_how == 0)
                         {
-                            GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { (float)(0.75f), (float)(0.4f), (float)(0.2f), (float)(0.08f), (int)(180) });
+                            GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { 0.75f, 0.4f, 0.2f, 0.08f, 180 });
                         }
                     }
                     if (select_car != 999 & select_car != 99)
                     {
                         if (pojazdy[select_car].Model.isTrain)
                         {
-                            GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { (float)(0.75f), (float)(0.4f), (float)(0.2f), (float)(0.075f), (int)(180) });
+                            GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { 0.75f, 0.4f, 0.2f, 0.075f, 180 });
                         }
                         else
                         {
                             // The window height fits 8 rows of 0.035 each, which is about 0.28.
-                            GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { (float)(0.75f), (float)(0.4f), (float)(0.2f), (float)(0.283f), (int)(180) });
+                            GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { 0.75f, 0.4f, 0.2f, 0.283f, 180 });
                         }
                     }
                     if (select_object != 999 & select_object != 99)
                     {
-                        GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { (float)(0.75f), (float)(0.4f), (float)(0.2f), (float)(0.04f), (int)(180) });
+                        GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { 0.75f, 0.4f, 0.2f, 0.04f, 180 });
                     }
                 }
                 // While slowed with no target and a wanted level present, only the clear-wanted
                 // entry exists, so the menu index is pinned to 1.
                 if (((select_object == 999 | select_object == 99) && (select_ped == 999 | select_ped == 99) && (select_car == 999 | select_car == 99) && Player.WantedLevel > 0) && pauseGameplay == true)
                 {
-                    GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { (float)(0.75f), (float)(0.4f), (float)(0.2f), (float)(0.04f), (int)(180) });
+                    GTA.Native.Function.Call("DRAW_CURVED_WINDOW", new GTA.Native.Parameter[] { 0.75f, 0.4f, 0.2f, 0.04f, 180 });
                     select_menu = 1;
                 }
                 // Each press either enters or leaves slow motion. Once pauseGameplay is true, the
@@ -864,7 +864,7 @@ namespace Watch_Dogs
                     select_menu = 1;
                     if (((select_object == 999 | select_object == 99) && (select_ped == 999 | select_ped == 99) && (select_car == 999 | select_car == 99) && Player.WantedLevel > 0) && pauseGameplay == false)
                     {
-                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, (float)0.05f });
+                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, 0.05f });
                         // Time is nearly frozen while the player's animations run at 0.05, so the
                         // phone can still be worked.
                         GTA.Game.TimeScale = 0.0001f;
@@ -875,7 +875,7 @@ namespace Watch_Dogs
                     }
                     if (pauseGameplay == true)
                     {
-                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, (float)1 });
+                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, 1f });
                         GTA.Game.TimeScale = 1f;
                         pauseGameplay = false;
                         disable_buttons = true;
@@ -884,7 +884,7 @@ namespace Watch_Dogs
                     }
                     if (select_object != 999 && visibleObject[select_object] == true && pauseGameplay == false)
                     {
-                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, (float)0.05f });
+                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, 0.05f });
                         GTA.Game.TimeScale = 0.0001f;
                         pauseGameplay = true;
                         disable_buttons = true;
@@ -893,7 +893,7 @@ namespace Watch_Dogs
                     }
                     if (pauseGameplay == true)
                     {
-                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, (float)1 });
+                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, 1f });
                         GTA.Game.TimeScale = 1f;
                         pauseGameplay = false;
                         disable_buttons = true;
@@ -902,7 +902,7 @@ namespace Watch_Dogs
                     }
                     if (select_ped != 999 && visiblePed[select_ped] == true && pauseGameplay == false)
                     {
-                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, (float)0.05f });
+                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, 0.05f });
                         GTA.Game.TimeScale = 0.0001f;
                         pauseGameplay = true;
                         disable_buttons = true;
@@ -911,7 +911,7 @@ namespace Watch_Dogs
                     }
                     if (pauseGameplay == true)
                     {
-                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, (float)1 });
+                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, 1f });
                         GTA.Game.TimeScale = 1f;
                         pauseGameplay = false;
                         disable_buttons = true;
@@ -920,7 +920,7 @@ namespace Watch_Dogs
                     }
                     if (select_car != 999 && visible[select_car] == true && pauseGameplay == false)
                     {
-                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, (float)0.05f });
+                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, 0.05f });
                         // The engine state is captured here for the engine toggle and its label.
                         engine_running = pojazdy[select_car].EngineRunning;
                         GTA.Game.TimeScale = 0.0001f;
@@ -931,7 +931,7 @@ namespace Watch_Dogs
                     }
                     if (pauseGameplay == true)
                     {
-                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, (float)1 });
+                        GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, 1f });
                         GTA.Game.TimeScale = 1f;
                         pauseGameplay = false;
                         disable_buttons = true;
@@ -1093,7 +1093,7 @@ namespace Watch_Dogs
                             modelTel = GTA.Native.Function.Call<GTA.Object>("GET_OBJECT_PED_IS_HOLDING", new GTA.Native.Parameter[] { piesi[i] });
                             // When the held object is missing or not one of these three models,
                             // the ped is dropped before any scoring happens.
-                            if (Game.Exists(modelTel) == false || (modelTel.Model != new Model((uint)0x9306A8C6) && modelTel.Model != new Model((int)0x7D3940CF) && modelTel.Model != new Model((int)0x18791FA7)))
+                            if (Game.Exists(modelTel) == false || (modelTel.Model != new Model(0x9306A8C6) && modelTel.Model != new Model(0x7D3940CF) && modelTel.Model != new Model(0x18791FA7)))
                             {
                                 continue;
                             }
@@ -1157,14 +1157,14 @@ namespace Watch_Dogs
             {
                 GTA.Native.Function.Call("DESTROY_MOBILE_PHONE", new GTA.Native.Parameter[0]);
                 GTA.Native.Function.Call("SCRIPT_IS_USING_MOBILE_PHONE", new GTA.Native.Parameter[] { false });
-                GTA.Native.Function.Call("SET_PLAYER_CONTROL_FOR_AMBIENT_SCRIPT", new GTA.Native.Parameter[] { (int)0, (int)1, (int)1 });
+                GTA.Native.Function.Call("SET_PLAYER_CONTROL_FOR_AMBIENT_SCRIPT", new GTA.Native.Parameter[] { 0, 1, 1 });
                 GTA.Game.WaitInCurrentScript(200);
                 GTA.Game.Unpause();
                 pauseGameplay = false;
                 disable_buttons = false;
                 interval_buttons = 0;
                 turn_script = false;
-                GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, (float)1 });
+                GTA.Native.Function.Call("SET_CHAR_ALL_ANIMS_SPEED", new GTA.Native.Parameter[] { Player.Character, 1f });
                 GTA.Game.TimeScale = 1f;
             }
 
@@ -1191,7 +1191,7 @@ namespace Watch_Dogs
                 {
                     GTA.Native.Function.Call("DESTROY_MOBILE_PHONE", new GTA.Native.Parameter[0]);
                     GTA.Native.Function.Call("SCRIPT_IS_USING_MOBILE_PHONE", new GTA.Native.Parameter[] { false });
-                    GTA.Native.Function.Call("SET_PLAYER_CONTROL_FOR_AMBIENT_SCRIPT", new GTA.Native.Parameter[] { (int)0, (int)1, (int)1 });
+                    GTA.Native.Function.Call("SET_PLAYER_CONTROL_FOR_AMBIENT_SCRIPT", new GTA.Native.Parameter[] { 0, 1, 1 });
                     GTA.Game.WaitInCurrentScript(200);
                     GTA.Game.Unpause();
                     pauseGameplay = false;
@@ -1210,7 +1210,7 @@ namespace Watch_Dogs
             screen = 0;
             Function.Call("GET_GAME_VIEWPORT_ID", new Parameter[] { ViewportId });
             screen = (int)ViewportId;
-            Function.Call("GET_VIEWPORT_POSITION_OF_COORD", new Parameter[] { (float)vect.X, (float)vect.Y, (float)vect.Z, screen, x, y });
+            Function.Call("GET_VIEWPORT_POSITION_OF_COORD", new Parameter[] { vect.X, vect.Y, vect.Z, screen, x, y });
             return new Vector2((float)(x), (float)(y));
         }
         /// <summary>
@@ -1303,7 +1303,7 @@ namespace Watch_Dogs
                         // The lock status is read here each frame and reused by menu entry 5 in
                         // the Tick handler.
                         GTA.Native.Function.Call("GET_CAR_DOOR_LOCK_STATUS", new GTA.Native.Parameter[] { pojazdy[select_car], doorstatus });
-                        if ((int)doorstatus == (int)7 || (int)doorstatus == (int)4 || (int)doorstatus == (int)3 || (int)doorstatus == (int)2)
+                        if ((int)doorstatus == 7 || (int)doorstatus == 4 || (int)doorstatus == 3 || (int)doorstatus == 2)
                         {
                             g.Graphics.DrawText("Open doors", new RectangleF(0.75f, 0.545f, 0.2f, 0f), TextAlignment.Right, Color.White, zwykly);
                         }
