@@ -1207,11 +1207,9 @@ namespace Watch_Dogs
         /// </summary>
         public Vector2 CoordToScreen(Vector3 vect)
         {
-            screen = 0;
             Function.Call("GET_GAME_VIEWPORT_ID", new Parameter[] { ViewportId });
-            screen = (int)ViewportId;
-            Function.Call("GET_VIEWPORT_POSITION_OF_COORD", new Parameter[] { vect.X, vect.Y, vect.Z, screen, x, y });
-            return new Vector2((float)(x), (float)(y));
+            Function.Call("GET_VIEWPORT_POSITION_OF_COORD", new Parameter[] { vect.X, vect.Y, vect.Z, (int)ViewportId, x, y });
+            return new Vector2((float)x, (float)y);
         }
         /// <summary>
         /// Per-frame overlay. It draws the menu labels and highlight, the centre diamond, and lines
@@ -1603,7 +1601,6 @@ namespace Watch_Dogs
         private AnimationSet animGroup = new GTA.AnimationSet("amb@music_hold");
         private AnimationSet atm_anim;
 
-        private int screen;
         private Pointer x, y, ViewportId;
     }
 }
