@@ -463,18 +463,18 @@ namespace Watch_Dogs
                                         // This works as a toggle. When any door object already
                                         // lies within 4 units of the middle spawn point, all of
                                         // them are removed instead of new ones being created.
-                                        GTA.Object[] arrPickupList = GTA.World.GetAllObjects(new GTA.Model("cj_lift_l_door_out"));
+                                        GTA.Object[] pillars = GTA.World.GetAllObjects(new GTA.Model("cj_lift_l_door_out"));
                                         bool gener =false;
-                                        if (arrPickupList.Length > 0)
+                                        if (pillars.Length > 0)
                                         {
-                                            for (int i = 0; i < arrPickupList.Length; i++)
+                                            for (int i = 0; i < pillars.Length; i++)
                                             {
-                                                if (arrPickupList[i].Position.DistanceTo(przunieccie) < 4f)
+                                                if (pillars[i].Position.DistanceTo(przunieccie) < 4f)
                                                 {
                                                     gener = true;
-                                                    arrPickupList[i].FreezePosition = false;
-                                                    arrPickupList[i].NoLongerNeeded();
-                                                    arrPickupList[i].Delete();
+                                                    pillars[i].FreezePosition = false;
+                                                    pillars[i].NoLongerNeeded();
+                                                    pillars[i].Delete();
                                                 }
                                             }
                                         }
@@ -517,19 +517,19 @@ namespace Watch_Dogs
                                         // The electroshock from a phone box hits every ped within
                                         // 10 units, including the player. Only peds other than the
                                         // player are told to flee.
-                                        GTA.Ped[] arrPickupList = GTA.World.GetPeds(obiekty_okolo[select_object].Position, 10f);
-                                        foreach (GTA.Ped zolw in arrPickupList)
+                                        GTA.Ped[] peds_around = GTA.World.GetPeds(obiekty_okolo[select_object].Position, 10f);
+                                        foreach (GTA.Ped ped in peds_around)
                                         {
-                                            if (zolw != null)
+                                            if (ped != null)
                                             {
-                                                if (Game.Exists(zolw))
+                                                if (Game.Exists(ped))
                                                 {
                                                     // The ragdoll switch must come before the NM
                                                     // messages. Each CREATE_NM_MESSAGE starts a new
                                                     // message that the SET_NM_MESSAGE calls fill and
                                                     // SEND_NM_MESSAGE delivers to the ped, so their
                                                     // order cannot be changed.
-                                                    GTA.Native.Function.Call("SWITCH_PED_TO_RAGDOLL", new GTA.Native.Parameter[] { zolw, 5000, 10000, 1, 1, 1, 1 });
+                                                    GTA.Native.Function.Call("SWITCH_PED_TO_RAGDOLL", new GTA.Native.Parameter[] { ped, 5000, 10000, 1, 1, 1, 1 });
                                                     GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 59 });
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 66, false });
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 64, 0.5f });
@@ -537,10 +537,10 @@ namespace Watch_Dogs
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 65, 0.4f });
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 62, 1.1f });
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 61, 1.1f });
-                                                    GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { zolw });
+                                                    GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { ped });
                                                     GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 145 });
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 148, false });
-                                                    GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { zolw});
+                                                    GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { ped});
                                                     GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 67 });
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 70, 10.1f });
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_FLOAT", new GTA.Native.Parameter[] { 74, 10.1f });
@@ -549,12 +549,12 @@ namespace Watch_Dogs
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 71, true });
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 72, true });
                                                     GTA.Native.Function.Call("SET_NM_MESSAGE_BOOL", new GTA.Native.Parameter[] { 76, false });
-                                                    GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { zolw });
+                                                    GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { ped });
                                                     GTA.Native.Function.Call("CREATE_NM_MESSAGE", new GTA.Native.Parameter[] { true, 8 });
-                                                    GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { zolw });
-                                                    if (zolw != Player.Character)
+                                                    GTA.Native.Function.Call("SEND_NM_MESSAGE", new GTA.Native.Parameter[] { ped });
+                                                    if (ped != Player.Character)
                                                     {
-                                                        zolw.Task.FleeFromChar(Player.Character, false, 60000);
+                                                        ped.Task.FleeFromChar(Player.Character, false, 60000);
                                                     }
                                                 }
                                             }
@@ -989,8 +989,8 @@ namespace Watch_Dogs
                     {
                         if (obiekty_okolo[i].Position.DistanceTo(Player.Character.Position) <= RangeSensor)
                         {
-                            onScreen = GTA.Vector3.Normalize(GTA.Vector3.Subtract(obiekty_okolo[i].Position, Player.Character.GetBonePosition(Bone.PH_L_Hand)));
-                            range_direction = GTA.Vector3.Subtract(GTA.Game.CurrentCamera.Direction, onScreen).Length();
+                            target_direction = GTA.Vector3.Normalize(GTA.Vector3.Subtract(obiekty_okolo[i].Position, Player.Character.GetBonePosition(Bone.PH_L_Hand)));
+                            range_direction = GTA.Vector3.Subtract(GTA.Game.CurrentCamera.Direction, target_direction).Length();
                             // The threshold is bumped before the comparison. A candidate therefore
                             // competes against the slightly relaxed value, not the one left by the
                             // last winner.
@@ -1028,8 +1028,8 @@ namespace Watch_Dogs
                     {
                         if (skrzynki_okolo[i - count_objects].Position.DistanceTo(Player.Character.Position) <= RangeSensor)
                         {
-                            onScreen = GTA.Vector3.Normalize(GTA.Vector3.Subtract(skrzynki_okolo[i - count_objects].Position, Player.Character.GetBonePosition(Bone.PH_L_Hand)));
-                            range_direction = GTA.Vector3.Subtract(GTA.Game.CurrentCamera.Direction, onScreen).Length();
+                            target_direction = GTA.Vector3.Normalize(GTA.Vector3.Subtract(skrzynki_okolo[i - count_objects].Position, Player.Character.GetBonePosition(Bone.PH_L_Hand)));
+                            range_direction = GTA.Vector3.Subtract(GTA.Game.CurrentCamera.Direction, target_direction).Length();
                             if (clostest < 0.5f)
                             {
                                 clostest = clostest + 0.005f;
@@ -1058,8 +1058,8 @@ namespace Watch_Dogs
                     {
                         if (skrzynki_okolo[i - count_objects].Position.DistanceTo(Player.Character.Position) <= RangeSensor)
                         {
-                            onScreen = GTA.Vector3.Normalize(GTA.Vector3.Subtract(skrzynki_okolo[i - count_objects].Position, Player.Character.GetBonePosition(Bone.PH_L_Hand)));
-                            range_direction = GTA.Vector3.Subtract(GTA.Game.CurrentCamera.Direction, onScreen).Length();
+                            target_direction = GTA.Vector3.Normalize(GTA.Vector3.Subtract(skrzynki_okolo[i - count_objects].Position, Player.Character.GetBonePosition(Bone.PH_L_Hand)));
+                            range_direction = GTA.Vector3.Subtract(GTA.Game.CurrentCamera.Direction, target_direction).Length();
                             if (clostest < 0.5f)
                             {
                                 clostest = clostest + 0.005f;
@@ -1098,8 +1098,8 @@ namespace Watch_Dogs
                                 continue;
                             }
                         }
-                        onScreen = GTA.Vector3.Normalize(GTA.Vector3.Subtract(piesi[i].Position, Player.Character.GetBonePosition(Bone.PH_L_Hand)));
-                        range_direction = GTA.Vector3.Subtract(GTA.Game.CurrentCamera.Direction, onScreen).Length();
+                        target_direction = GTA.Vector3.Normalize(GTA.Vector3.Subtract(piesi[i].Position, Player.Character.GetBonePosition(Bone.PH_L_Hand)));
+                        range_direction = GTA.Vector3.Subtract(GTA.Game.CurrentCamera.Direction, target_direction).Length();
                         if (clostest < 0.5f)
                         {
                             clostest = clostest + 0.005f;
@@ -1126,8 +1126,8 @@ namespace Watch_Dogs
                     // The player's own vehicle is excluded so the selection cannot lock onto it.
                     if (pojazdy[i] != null && pojazdy[i] != Player.Character.CurrentVehicle)
                     {
-                        onScreen = GTA.Vector3.Normalize(GTA.Vector3.Subtract(pojazdy[i].Position, Player.Character.GetBonePosition(Bone.PH_L_Hand)));
-                        range_direction = GTA.Vector3.Subtract(GTA.Game.CurrentCamera.Direction, onScreen).Length();
+                        target_direction = GTA.Vector3.Normalize(GTA.Vector3.Subtract(pojazdy[i].Position, Player.Character.GetBonePosition(Bone.PH_L_Hand)));
+                        range_direction = GTA.Vector3.Subtract(GTA.Game.CurrentCamera.Direction, target_direction).Length();
                         // For vehicles the threshold is compared before it is bumped, which is the
                         // reverse of the other loops.
                         if (range_direction < clostest)
@@ -1582,7 +1582,7 @@ namespace Watch_Dogs
         private GTA.Ped sledzacy;
 
         private GTA.Vector3 phone_position;
-        private GTA.Vector3 onScreen;
+        private GTA.Vector3 target_direction;
 
         private GTA.Vehicle[] pojazdy;
 
